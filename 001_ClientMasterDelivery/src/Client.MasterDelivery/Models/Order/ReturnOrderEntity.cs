@@ -1,0 +1,7 @@
+namespace Client.MasterDelivery.Models.Order
+{
+    public class ReturnOrderEntity
+    {
+        
+    }
+}
