@@ -43,7 +43,7 @@ namespace Plugin.App.Wpf.ViewModels
 		[Reactive]
 		public ObservableCollection<CheckOrderStatusToSend> CheckOrderStatusToSends { get; set; }
 
-		private readonly ILogger _logger;
+		private readonly Serilog.ILogger _logger;
 		private readonly BaseConfigurationService<MasterDeliveryConfig> _configurationService;
 		private readonly IDialogService _dialogService;
 		private readonly IOperationService _operationService;
@@ -65,7 +65,7 @@ namespace Plugin.App.Wpf.ViewModels
 
 		private readonly System.Reactive.Disposables.CompositeDisposable _disposable = new System.Reactive.Disposables.CompositeDisposable();
 		public MasterDeliveryConfigurationViewModel(
-			ILogger logger,
+			Serilog.ILogger logger,
 			IScreen screen,
 			IViewManager viewManager,
 			IDialogService dialogService,
@@ -150,7 +150,7 @@ namespace Plugin.App.Wpf.ViewModels
 
 			try
 			{
-				var mdClient = PluginContext.Container.Resolve<IMasterDeliveryClient>(new Autofac.NamedParameter("configuration", mdConfig));
+				var mdClient = Sdk.Wpf.PluginContext.Container.Resolve<IMasterDeliveryClient>(new Autofac.NamedParameter("configuration", mdConfig));
 
 				var place = _operationService.GetDepartmentId();
 				var placeId = mdClient.GetPlaceId(place);

@@ -98,7 +98,7 @@ namespace Plugin.App.Extensions
 
 				if (orderRootItem is IOrderCompoundItem cItem)
 				{
-					orderItems.Add(new Product(cItem.PrimaryComponent.Product.Name, cItem.Amount.ToInt(CultureInfo.CurrentCulture), cItem.PrimaryComponent.ToLong(CultureInfo.CurrentCulture))
+					orderItems.Add(new Product(cItem.PrimaryComponent.Product.Name, cItem.Amount.ToInt(CultureInfo.CurrentCulture), cItem.Cost.ToLong(CultureInfo.CurrentCulture))
 					{
 						ExternalId = cItem.PrimaryComponent.Product.Id.ToString()
 					});
