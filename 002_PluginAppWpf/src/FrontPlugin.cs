@@ -5,6 +5,8 @@ using Plugin.App.Services;
 using Client.MasterDelivery;
 using Client.MasterDelivery.Models;
 using Plugin.Sdk.Services;
+using Resto.Front.Api;
+using System.Reactive.Disposables;
 
 namespace Plugin;
 
@@ -29,6 +31,9 @@ public class FrontPlugin : Sdk.Interfaces.IFrontPlugin
 
     public void Run(IContainer container, System.Reactive.Disposables.CompositeDisposable subscription)
     {
+        container.Resolve<IPluginIntegrationService>()
+            .AddButtonToPluginsMenu("Master Delivery", viewManager => container.Resolve<IViewService>().ShowConfiguration(viewManager))
+            .DisposeWith(subscription);
     }
 
     public void Stop(IContainer container)

@@ -53,7 +53,8 @@ namespace Plugin.Sdk.Services
 
         private T Read()
         {
-            var basePath = Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), BaseConfigFileName);
+            // CodeBase: where the plug-in was loaded from, even when its assembly runs from a shadow copy
+            var basePath = Path.Combine(Path.GetDirectoryName(new Uri(GetType().Assembly.CodeBase).LocalPath), BaseConfigFileName);
             foreach (var path in new[] { ConfigPath, basePath })
             {
                 if (File.Exists(path))
