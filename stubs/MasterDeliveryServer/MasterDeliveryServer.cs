@@ -48,16 +48,26 @@ namespace MasterDeliveryServer
             {
                 while (_listener.IsListening)
                 {
+                    HttpListenerContext context;
                     try
                     {
-                        var context = _listener.GetContext();
+                        context = _listener.GetContext();
+                    }
+                    catch (Exception)
+                    {
+                        break;
+                    }
+
+                    try
+                    {
                         lock (_orders)
                         {
                             Handle(context);
                         }
                     }
-                    catch (Exception) when (!_listener.IsListening)
+                    catch (Exception e)
                     {
+                        Answer(context, 400, new { detail = e.Message });
                     }
                 }
             }) { IsBackground = true }.Start();

@@ -49,7 +49,7 @@ namespace Plugin.Sdk.Wpf.ViewModels
         public AppRouterScreen()
         {
             View = new Window { Width = 900, Height = 600, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-            Router.CurrentViewModel.Subscribe(viewModel =>
+            Router.CurrentViewModel.Subscribe(viewModel => View.Dispatcher.Invoke(() =>
             {
                 var view = viewModel == null ? null : ViewLocator.Current.ResolveView(viewModel);
                 if (view != null)
@@ -57,7 +57,7 @@ namespace Plugin.Sdk.Wpf.ViewModels
                     view.ViewModel = viewModel;
                 }
                 View.Content = view;
-            });
+            }));
         }
 
         public RoutingState Router { get; } = new RoutingState();
