@@ -187,8 +187,6 @@ namespace MasterDeliveryServer
         private void UpdateOrder(ResponseOrderEntity order, JObject fields)
         {
             var update = fields.ToObject<UpdateOrderEntity>();
-            order.Cost = order.Cost ?? new Cost();
-            order.Customer = order.Customer ?? new Customer();
 
             foreach (var field in fields.Properties().Where(f => f.Value.Type != JTokenType.Null && !(f.Value.Type == JTokenType.Integer && (long)f.Value == 0)))
             {
