@@ -1,4 +1,4 @@
-// Stand-in for ReactiveUI.Fody: marks a property that Fody would weave to raise PropertyChanged. Nothing is woven here.
+// Stand-in for ReactiveUI.Fody: marks a property that Fody would weave to raise PropertyChanged. Weaver/ weaves it.
 using System;
 
 namespace ReactiveUI.Fody.Helpers
