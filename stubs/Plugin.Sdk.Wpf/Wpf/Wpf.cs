@@ -37,7 +37,12 @@ namespace Plugin.Sdk.Wpf.Extensions
         /// <summary>The host application whose resources (theme) the plug-in's views take.</summary>
         public static Application Application { get; private set; }
 
-        public static void Initialize(Application application) => Application = application;
+        /// <summary>Takes iikoFront's application and registers ReactiveUI's WPF support for the plug-in's views.</summary>
+        public static void Initialize(Application application)
+        {
+            Application = application;
+            ReactiveUI.Wpf.WpfSupport.Register(application);
+        }
     }
 }
 
