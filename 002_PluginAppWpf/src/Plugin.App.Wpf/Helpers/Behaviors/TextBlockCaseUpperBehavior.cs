@@ -1,12 +1,18 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using Microsoft.Xaml.Behaviors;
 
 namespace Plugin.App.Wpf.Helpers.Behaviors
 {
 	public class TextBlockCaseUpperBehavior : Behavior<TextBlock>
 	{
+		/// <summary>
+		/// Текст элемента, к которому присоединен behavior
+		/// </summary>
+		private static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBlockCaseUpperBehavior));
+
 		/// <summary>
 		/// Делаем символы в верхнем регистре, когда behavior присоединен к элементу
 		/// </summary>
@@ -18,6 +24,7 @@ namespace Plugin.App.Wpf.Helpers.Behaviors
 				AssociatedObject.Text = text.ToUpper();
 			}
 
+			BindingOperations.SetBinding(this, TextProperty, new Binding(nameof(TextBlock.Text)) { Source = AssociatedObject });
 			base.OnAttached();
 		}
 
@@ -26,9 +33,9 @@ namespace Plugin.App.Wpf.Helpers.Behaviors
 		/// </summary>
 		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
 		{
-			if (e.NewValue is string text && AssociatedObject.Text == null)
+			if (e.NewValue is string text && AssociatedObject.Text != null)
 			{
-				AssociatedObject.Text = text.ToUpper();
+				AssociatedObject.SetCurrentValue(TextBlock.TextProperty, text.ToUpper());
 			}
 
 			base.OnPropertyChanged(e);
