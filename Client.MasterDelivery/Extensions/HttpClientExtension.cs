@@ -55,12 +55,12 @@ namespace Client.MasterDelivery.Extensions
             }
             catch (HttpRequestException e)
             {
-                logger?.Error(e, $"При выполнении запроса произошел сбой: " + e.Message);
+                logger?.Error(e, "При выполнении запроса произошел сбой: " + e.Message);
                 throw;
             }
             catch (Exception e)
             {
-                logger?.Error(e, $"При выполнении запроса произошел не предвиденный сбой: " + e.Message);
+                logger?.Error(e, "При выполнении запроса произошел не предвиденный сбой: " + e.Message);
                 return default;
             }
         }
@@ -81,7 +81,7 @@ namespace Client.MasterDelivery.Extensions
             }
             catch (Exception e)
             {
-                logger?.Error(e, $"При создании Http клиента произошел сбой: {{ex}}", e.Message);
+                logger?.Error(e, "При создании Http клиента произошел сбой: {ex}", e.Message);
                 return null;
             }
         }

@@ -88,10 +88,8 @@ namespace Client.MasterDelivery.Services
         {
             try
             {
-                var places = _cache.GetOrAdd("Places", () => _client?.Execute<List<Places>>($"{BASE_URI}/merchant/places", HttpMethod.Get, logger: _logger).GetAwaiter().GetResult()
+                return _cache.GetOrAdd("Places", () => _client?.Execute<List<Places>>($"{BASE_URI}/merchant/places", HttpMethod.Get, logger: _logger).GetAwaiter().GetResult()
                     ?? throw new ArgumentException("Не удалось получить список точек продаж, проверьте интернет соединение или настройки для подключения к серверу"), new LazyCacheEntryOptions { AbsoluteExpiration = DateTimeOffset.Now.AddHours(2) });
-
-                return places;
             }
             catch (Exception e)
             {
