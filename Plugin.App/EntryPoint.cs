@@ -29,7 +29,7 @@ public class EntryPoint : IFrontPlugin
         {
             var appAssembly = System.Reflection.Assembly.GetExecutingAssembly();
 
-            global::Plugin.Sdk.Wpf.Extensions.ViewExtensions.Initialize(System.Windows.Application.Current);
+            ViewExtensions.Initialize(System.Windows.Application.Current);
 
             _frontPlugin = new FrontPlugin();
 

@@ -29,7 +29,7 @@ public class FrontPlugin : Sdk.Interfaces.IFrontPlugin
         builder.RegisterModule<MasterDeliveryClientModule>();
     }
 
-    public void Run(IContainer container, System.Reactive.Disposables.CompositeDisposable subscription)
+    public void Run(IContainer container, CompositeDisposable subscription)
     {
         container.Resolve<IPluginIntegrationService>()
             .AddButtonToPluginsMenu("Master Delivery", viewManager => container.Resolve<IViewService>().ShowConfiguration(viewManager))

@@ -30,8 +30,6 @@ namespace Plugin.App.Extensions
 		/// <returns>Элемент типа RequestOrderEntity</returns>
 		public static RequestOrderEntity ToMDOrder(this IDeliveryOrder deliveryOrder)
 		{
-			deliveryOrder.ToJson(Newtonsoft.Json.Formatting.Indented);
-
 			var requestEntity = new RequestOrderEntity
 			{
 				// Уникальный идентификатор заказа
@@ -40,7 +38,7 @@ namespace Plugin.App.Extensions
 				// Данные клиента
 				Customer = new Customer
 				{
-					Name = $"{(deliveryOrder.Client?.Name == null ? "john doe" : deliveryOrder.Client.Name)}",
+					Name = deliveryOrder.Client?.Name ?? "john doe",
 					Email = deliveryOrder.Email ?? string.Empty,
 					Phone = deliveryOrder.Phone ?? string.Empty
 				},

@@ -16,8 +16,6 @@ namespace Plugin.App.Extensions
 		/// <returns>Номер подразделения</returns>
 		public static string GetDepartmentId(this IOperationService operationService)
 		{
-			_ = new Guid().ToString();
-
 			return operationService.GetHostRestaurant().DepartmentId.ToString();
 		}
 
@@ -53,7 +51,7 @@ namespace Plugin.App.Extensions
 		/// <returns>Возвращает последнюю из виденных, либо созданную по умолчанию.</returns>
 		public static IDeliveryCancelCause GetCancelCause(this IOperationService operationService, IAppCache cache)
 		{
-			var cause = cache.GetOrAdd("CancelCause", () =>
+			return cache.GetOrAdd("CancelCause", () =>
 			{
 				var causes = operationService.GetDeliveryCancelCauses().ToList();
 				if (causes.Count == 1) { return causes.FirstOrDefault(); }
@@ -63,8 +61,6 @@ namespace Plugin.App.Extensions
 				if (result == null) { result = causes.FirstOrDefault(q => q.Name.ToLower().Contains("Удаление данных в ресторане".ToLower())); }
 				return result;
 			}, TimeSpan.FromHours(2));
-
-			return cause;
 		}
 	}
 }

@@ -384,7 +384,7 @@ namespace Plugin.App.Workers
                         {
                             if (order.DeliveryStatus.Equals(DeliveryStatus.OnWay))
                             {
-                                IEditSession? editSession = _operationService.CreateEditSession();
+                                var editSession = _operationService.CreateEditSession();
 
                                 editSession.SetDeliveryDelivered(order);
                                 editSession.ChangeDeliveryActualDeliverTime(DateTime.Now, order);
@@ -449,7 +449,7 @@ namespace Plugin.App.Workers
                                 var editSession = PluginContext.Operations.CreateEditSession();
                                 var removalType = PluginContext.Operations.GetActiveRemovalTypes()
                                                                 .Last(rt => rt.WriteoffType == WriteoffType.WithoutWriteoff);
-                                editSession.DeletePrintedOrderItems(mdOrder?.CancelReason, Resto.Front.Api.Data.Orders.WriteoffOptions.WithoutWriteoff(removalType),
+                                editSession.DeletePrintedOrderItems(mdOrder?.CancelReason, WriteoffOptions.WithoutWriteoff(removalType),
                                     order, orderItems);
 
                                 PluginContext.Operations.SubmitChanges(_credentials, editSession);
@@ -488,7 +488,7 @@ namespace Plugin.App.Workers
         }
         private void PaymentErrorHandler(IReadOnlyList<MasterDeliveryOrder> deliveryOrders)
         {
-            foreach (MasterDeliveryOrder orderData in deliveryOrders)
+            foreach (var orderData in deliveryOrders)
             {
                 try
                 {

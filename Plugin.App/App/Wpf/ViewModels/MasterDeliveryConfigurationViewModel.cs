@@ -63,7 +63,7 @@ namespace Plugin.App.Wpf.ViewModels
 
 		private System.Windows.Threading.Dispatcher _dispatcher => ((System.Windows.Threading.DispatcherObject)(HostScreen as Sdk.Wpf.ViewModels.AppRouterScreen).View).Dispatcher;
 
-		private readonly System.Reactive.Disposables.CompositeDisposable _disposable = new System.Reactive.Disposables.CompositeDisposable();
+		private readonly CompositeDisposable _disposable = new CompositeDisposable();
 		public MasterDeliveryConfigurationViewModel(
 			Serilog.ILogger logger,
 			IScreen screen,
